@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LevelRootObjects : MonoBehaviour {
+
+	public GameObject[] levelRootObjects;
+}
