@@ -1,0 +1,106 @@
+/// <summary>
+/// The ids of the texts in Strings. The names are also the keys that catalogue data (discs,
+/// upgrades, trophies, coin packs) may pass to Strings.Get(string).
+/// </summary>
+public enum StringID {
+	// Generic words and buttons
+	OK,
+	sp_ok,
+	POPUP_BUTTON_CLOSE,
+	COIN,
+	COINS,
+	GameGo,
+	GENERIC_BLA,
+	GENERIC_BLABLABLA,
+	RECOMMAND_POPUP,
+
+	// Main menu popups
+	EXIT_POPUP_HEADER,
+	EXIT_POPUP_TEXT,
+	EXIT_POPUP_BUTTON,
+	WELCOME_POPUP_HEADER,
+	WELCOME_POPUP_TEXT,
+	DAILY_POPUP_HEADER,
+	DAILY_POPUP_TEXT,
+
+	// World signs
+	UNLOCK_WORLD,
+	UNLOCK_WORLD_BLA,
+	UNLOCK_WORLD_button,
+	NOT_ENOUGH_COINS,
+	NOT_ENOUGH_COINS_BLA,
+	NOT_ENOUGH_COINS_button,
+	LEVEL_NEEDED_BLA,
+	LEVEL_NEEDED_SHORT,
+	LEVEL_COST_NEEDED_BLA,
+	LEVEL_UP,
+
+	// Worlds and levels
+	WorldLeisureName,
+	WorldLeisureName2,
+	WorldLeisureName3,
+	WorldWesternName,
+	WorldWesternName2,
+	WorldWesternName3,
+	WorldPirateName,
+	WorldPirateName2,
+	WorldPirateName3,
+	WorldSnowName,
+	WorldSnowName2,
+	WorldSnowName3,
+	WorldBonusLevelsTitle,
+	XPExperienceLevelRequirement,
+
+	// Level complete
+	Medal_GoldName,
+	Medal_SilverName,
+	Medal_BronzeName,
+	LevelComplete_Trophy_Header,
+	LevelComplete_Frisbee_Header,
+	Popup_BonusLevelUnlocked_Header,
+	Popup_BonusLevelUnlocked_Text,
+	Popup_BonusLevelUnlocked_OkButton,
+	Popup_NewShopItem_Header,
+	Popup_NewShopItem_Text,
+	Popup_NewShopItem_OkButton,
+	Facebook_SingleTrophyUnlockedText,
+	Facebook_MultipleTrophyUnlockedText,
+
+	// Shop
+	shop_buy,
+	shop_upgrade,
+	shop_buy_coins,
+	shop_purchased,
+	shop_level_req,
+	shop_level_max,
+	shop_no_more_frisbees,
+	shop_loading,
+	shop_requesting_iaps_android,
+	shop_requesting_iaps_ios,
+	shop_iap_not_available_android,
+	shop_iap_not_available_iOS,
+	shop_purchase_successful,
+	shop_purchase_successful_thank_you,
+	shop_iap_unsuccessful,
+	shop_iap_unsuccessful_try_later,
+
+	// Coin store prices and purchase description
+	STORE_COINS1000,
+	STORE_COINS2500,
+	STORE_COINS4000,
+	STORE_COINS10000,
+	STORE_COINS20000,
+	STORE_COINS50000,
+	STORE_COINS275000,
+	STORE_REMOVE_ADS,
+	PURCHASE_DESCRIPTION_NEUTRAL,
+
+	// Load screen tips
+	TIP_1,
+	TIP_2,
+	TIP_3,
+	TIP_4,
+	TIP_5,
+	TIP_6,
+	TIP_7,
+}
