@@ -1,9 +1,10 @@
 // Stand-in for Unity's Application: LoadLevel is kept pending until the end of the frame, when every
 // scene object not kept by DontDestroyOnLoad is destroyed (scenes have no content here) and
-// loadedLevelName is set. Quit only sets Engine.quitRequested. This is an Android player, not the editor.
+// loadedLevelName is set. Quit only sets Engine.quitRequested. This is an Android player, not the
+// editor.
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 
 	public static class Application
 	{

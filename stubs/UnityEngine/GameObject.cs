@@ -1,8 +1,8 @@
 // Stand-in for Unity's GameObject: a named holder of components with a Transform first. Does for
 // real: `active` of the object itself (Unity 3: a parent's flag does not reach its children),
-// SetActiveRecursively, layer, tag, Find among active scene objects, AddComponent (Awake and OnEnable
-// at once on an active scene object, else at its first activation), GetComponent(s) by type or
-// type name (base classes count), SendMessage by reflection. A prefab (see
+// SetActiveRecursively, layer, tag, Find among active scene objects, AddComponent (Awake and
+// OnEnable at once on an active scene object, else at its first activation), GetComponent(s) by
+// type or type name (base classes count) and SendMessage by reflection. A prefab (see
 // Engine.CreatePrefab) and everything under it stays out of the scene.
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public sealed class Mesh : Object
 	{
-		Vector3[] m_Vertices = new Vector3[0], m_Normals = new Vector3[0];
+		Vector3[] m_Vertices = new Vector3[0];
 		Vector2[] m_Uv = new Vector2[0];
 		Color[] m_Colors = new Color[0];
 		int[] m_Triangles = new int[0];
@@ -15,14 +15,12 @@ namespace UnityEngine
 		{
 			name = source.name;
 			m_Vertices = source.vertices;
-			m_Normals = source.normals;
 			m_Uv = source.uv;
 			m_Colors = source.colors;
 			m_Triangles = source.triangles;
 		}
 
 		public Vector3[] vertices { get { return (Vector3[])m_Vertices.Clone(); } set { m_Vertices = (Vector3[])value.Clone(); } }
-		public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } set { m_Normals = (Vector3[])value.Clone(); } }
 		public Vector2[] uv { get { return (Vector2[])m_Uv.Clone(); } set { m_Uv = (Vector2[])value.Clone(); } }
 		public Color[] colors { get { return (Color[])m_Colors.Clone(); } set { m_Colors = (Color[])value.Clone(); } }
 		public int[] triangles { get { return (int[])m_Triangles.Clone(); } set { m_Triangles = (int[])value.Clone(); } }
@@ -43,13 +41,11 @@ namespace UnityEngine
 		public void Clear()
 		{
 			m_Vertices = new Vector3[0];
-			m_Normals = new Vector3[0];
 			m_Uv = new Vector2[0];
 			m_Colors = new Color[0];
 			m_Triangles = new int[0];
 		}
 		public void RecalculateBounds() { }
-		public void RecalculateNormals() { }
 	}
 
 	public sealed class MeshFilter : Component

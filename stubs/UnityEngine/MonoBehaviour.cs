@@ -25,7 +25,7 @@ namespace UnityEngine
 		internal int yieldFrame;
 		internal double resumeAt = double.NegativeInfinity;
 
-		internal bool Due { get { return !done && !waiting && Time.frameCount > yieldFrame && Time.now >= resumeAt; } }
+		internal bool Due { get { return !done && !waiting && Time.frameCount > yieldFrame && Time.Reached(resumeAt); } }
 
 		internal void Step()
 		{
@@ -34,6 +34,8 @@ namespace UnityEngine
 				bool more;
 				try { more = routine.MoveNext(); }
 				catch (Exception e) { Debug.Exception(e); more = false; }
+				if (more && done)
+					return;
 				if (!more)
 				{
 					done = true;
