@@ -15,7 +15,8 @@ namespace UnityEngine
 		public static bool quitRequested;
 
 		// A fresh world: every object gone without messages, clocks, screen, input, application
-		// state, log and random back to their start, PlayerPrefs emptied and its file deleted.
+		// state, log and random back to their start, PlayerPrefs emptied and its file deleted, and no
+		// SDK stand-in's payment set to succeed.
 		public static void Reset()
 		{
 			World.Clear();
@@ -31,6 +32,8 @@ namespace UnityEngine
 			quitRequested = false;
 			Random.Reseed();
 			PlayerPrefs.Reset();
+			global::PPY.succeedNextPayment = false;
+			global::RRInappBillingPluginKit.succeedNextPurchase = false;
 		}
 
 		// One frame, in Unity 3's order.
