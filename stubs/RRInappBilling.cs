@@ -3,8 +3,9 @@
 // line, "RRInappBillingPluginKit.Member(arg)". Billing is reported as supported, and a purchase answers
 // unpaid: BuyProduct raises RRInappBillingCallback.purchaseFailed at once with the product id.
 // Only a test's own call to SucceedNextPurchase() makes the next purchase raise purchaseSuccessful
-// (with the product id) instead; it holds for one purchase, and Engine.Reset() clears it.
-// purchaseCancelled is never raised. The callback component leaves its object's name alone.
+// (with the product id) instead; it holds for one purchase. Engine.Reset() clears it and the
+// callback's event subscribers. purchaseCancelled is never raised. The callback component leaves
+// its object's name alone.
 using System;
 using UnityEngine;
 
@@ -16,6 +17,14 @@ public static class RRInappBillingPluginKit
 	public static void SucceedNextPurchase()
 	{
 		succeedNextPurchase = true;
+	}
+
+	// For Engine.Reset: no purchase set to succeed, and no subscriber left from an earlier world
+	// (objects cleared by the reset get no OnDisable to unsubscribe).
+	internal static void Reset()
+	{
+		succeedNextPurchase = false;
+		RRInappBillingCallback.Clear();
 	}
 
 	public static bool InitInAppBillingSupport()
@@ -37,9 +46,16 @@ public class RRInappBillingCallback : MonoBehaviour
 {
 	public static event Action<string> purchaseSuccessful;
 	public static event Action<string> purchaseFailed;
-#pragma warning disable CS0067
+#pragma warning disable CS0414 // only the device would raise it
 	public static event Action<string> purchaseCancelled;
-#pragma warning restore CS0067
+#pragma warning restore CS0414
+
+	internal static void Clear()
+	{
+		purchaseSuccessful = null;
+		purchaseFailed = null;
+		purchaseCancelled = null;
+	}
 
 	internal static void Answer(bool paid, string productId)
 	{

@@ -16,7 +16,7 @@ namespace UnityEngine
 
 		// A fresh world: every object gone without messages, clocks, screen, input, application
 		// state, log and random back to their start, PlayerPrefs emptied and its file deleted, and no
-		// SDK stand-in's payment set to succeed.
+		// SDK stand-in's payment set to succeed (nor billing events subscribed).
 		public static void Reset()
 		{
 			World.Clear();
@@ -33,7 +33,7 @@ namespace UnityEngine
 			Random.Reseed();
 			PlayerPrefs.Reset();
 			global::PPY.succeedNextPayment = false;
-			global::RRInappBillingPluginKit.succeedNextPurchase = false;
+			global::RRInappBillingPluginKit.Reset();
 		}
 
 		// One frame, in Unity 3's order.
