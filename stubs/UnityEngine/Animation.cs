@@ -1,6 +1,10 @@
-// Placeholder for the animation stand-in (Unity's Animation, AnimationState, AnimationClip, WrapMode,
-// ParticleEmitter, TrailRenderer): only enough members for the game to compile, with trivial bodies
-// (Play plays nothing and isPlaying stays false). The animation stand-in gives them real behaviour.
+// Stand-in for Unity's Animation, AnimationClip, AnimationState and WrapMode, and the inert effects
+// ParticleEmitter, TrailRenderer and Halo. An Animation plays its one clip (`clip`; a clip's `length`
+// is a plain field here, set as the imported clip would have it): Play() starts it and isPlaying is
+// true until length / speed seconds of scaled time have passed, or for good when the animation or its
+// state wraps (Loop, PingPong, ClampForever). Nothing is animated: no curves, no
+// transforms moved. Enumerating an Animation gives its clip's state. The effects only keep their
+// values (no particles, trails or halos are made).
 using System.Collections;
 
 namespace UnityEngine
@@ -20,10 +24,35 @@ namespace UnityEngine
 
 	public sealed class Animation : Behaviour, IEnumerable
 	{
+		public AnimationClip clip;
 		public WrapMode wrapMode;
-		public bool isPlaying { get { return false; } }
-		public bool Play() { return false; }
-		public IEnumerator GetEnumerator() { return new AnimationState[0].GetEnumerator(); }
+		[System.NonSerialized] readonly AnimationState state = new AnimationState();
+		[System.NonSerialized] bool playing;
+		[System.NonSerialized] float started;
+
+		public bool isPlaying
+		{
+			get
+			{
+				if (playing && !Wraps(wrapMode) && !Wraps(state.wrapMode) && state.speed != 0f
+					&& Time.time - started >= clip.length / Mathf.Abs(state.speed))
+					playing = false;
+				return playing;
+			}
+		}
+
+		static bool Wraps(WrapMode m) { return m == WrapMode.Loop || m == WrapMode.PingPong || m == WrapMode.ClampForever; }
+
+		public bool Play()
+		{
+			if (clip == null)
+				return false;
+			playing = true;
+			started = Time.time;
+			return true;
+		}
+
+		public IEnumerator GetEnumerator() { return (clip == null ? new AnimationState[0] : new[] { state }).GetEnumerator(); }
 	}
 
 	public sealed class ParticleEmitter : Component
@@ -37,4 +66,7 @@ namespace UnityEngine
 	{
 		public float time;
 	}
+
+	// Unity's halo component, found by the name "Halo" (GetComponent("Halo")).
+	public sealed class Halo : Behaviour { }
 }
