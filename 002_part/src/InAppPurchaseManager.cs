@@ -165,7 +165,7 @@ public class InAppPurchaseManager : MonoBehaviour {
 		int start = 0;
 		int end = 0;
 		start = messages[2].IndexOf("com.seltalio");
-		end = messages[2].LastIndexOf("\"");
+		end = messages[2].IndexOf("\"", start);
 		Debug.Log("testcallback id: " + messages[2].Substring(start, end - start));
 		if(messages[0].Equals("1")) {
 			purchaseSucces(messages[2].Substring(start, end - start));

@@ -134,6 +134,42 @@ public class MenuBehaviour : MonoBehaviour {
 		
 		return false;	
 	}
+
+	virtual public void Awake() {
+	}
+
+	virtual public void Update() {
+	}
+
+	/** Called when a popup shown by this menu closed */
+	virtual public void popupDidClose() {
+	}
+
+	/** Called with the result of a Papaya request made from this menu */
+	virtual public System.Collections.IEnumerator onPapayaCallback(string header, string text) {
+		yield break;
+	}
+
+	/** Shop only: the tab to open the next time the shop is shown */
+	virtual public void setOneTimeTabToOpen(ShopMenuBehaviour.ShopTab tab) {
+	}
+
+	/** Shop only: the menu to go back to the next time the shop is left */
+	virtual public void setOneTimeReturnMenu(MenuBehaviour menu) {
+	}
+
+	virtual public void inAppPurchaseSucces(int index) {
+	}
+
+	virtual public void inAppPurchaseFailed(int index) {
+	}
+
+	/** World signs' unlock popup */
+	virtual public void worldPopupDidTapOk() {
+	}
+
+	virtual public void worldPopupDidClose() {
+	}
 				
 	virtual public void Main () {}
 }

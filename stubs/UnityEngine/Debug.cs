@@ -1,6 +1,7 @@
 // Stand-in for Unity's Debug: Log, LogWarning and LogError write to the console and append to
 // Engine.log ("Warning: " / "Error: " in front of the last two; a caught exception is logged as
-// "Exception: ..."). This is not a debug build.
+// "Exception: ..."), and go to the handler given to Application.RegisterLogCallback. This is not a
+// debug build.
 using System;
 
 namespace UnityEngine
@@ -9,20 +10,22 @@ namespace UnityEngine
 	{
 		public static bool isDebugBuild { get { return false; } }
 
-		static void Write(string line)
+		static void Write(string line, string message, LogType type)
 		{
 			Engine.log.Add(line);
 			Console.WriteLine(line);
+			if (Application.logCallback != null)
+				Application.logCallback(message, "", type);
 		}
 		static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 
-		public static void Log(object message) { Write(Text(message)); }
-		public static void Log(object message, Object context) { Write(Text(message)); }
-		public static void LogWarning(object message) { Write("Warning: " + Text(message)); }
-		public static void LogWarning(object message, Object context) { Write("Warning: " + Text(message)); }
-		public static void LogError(object message) { Write("Error: " + Text(message)); }
-		public static void LogError(object message, Object context) { Write("Error: " + Text(message)); }
+		public static void Log(object message) { Write(Text(message), Text(message), LogType.Log); }
+		public static void Log(object message, Object context) { Log(message); }
+		public static void LogWarning(object message) { Write("Warning: " + Text(message), Text(message), LogType.Warning); }
+		public static void LogWarning(object message, Object context) { LogWarning(message); }
+		public static void LogError(object message) { Write("Error: " + Text(message), Text(message), LogType.Error); }
+		public static void LogError(object message, Object context) { LogError(message); }
 
-		internal static void Exception(Exception e) { Write("Exception: " + e); }
+		internal static void Exception(Exception e) { Write("Exception: " + e, e.Message, LogType.Exception); }
 	}
 }

@@ -26,6 +26,7 @@ namespace UnityEngine
 			Input.Reset();
 			Application.loadedLevelName = "";
 			Application.pendingLevel = null;
+			Application.logCallback = null;
 			AudioListener.volume = 1f;
 			log.Clear();
 			quitRequested = false;
