@@ -65,6 +65,9 @@ public enum StringID {
 	Popup_NewShopItem_OkButton,
 	Facebook_SingleTrophyUnlockedText,
 	Facebook_MultipleTrophyUnlockedText,
+	LevelComplete_Header,
+	LevelFailed_Crashed_Header,
+	LevelFailed_OutOfBounds_Header,
 
 	// Shop
 	shop_buy,

@@ -83,6 +83,10 @@ public static class Strings
 		t[StringID.Popup_NewShopItem_OkButton] = "Shop";
 		t[StringID.Facebook_SingleTrophyUnlockedText] = "I just won a new trophy!";
 		t[StringID.Facebook_MultipleTrophyUnlockedText] = "I just won {0} new trophies!";
+		// The end screen's header: the goal reached, a crash, or the disc out of the world.
+		t[StringID.LevelComplete_Header] = "Level complete!";
+		t[StringID.LevelFailed_Crashed_Header] = "Crashed!";
+		t[StringID.LevelFailed_OutOfBounds_Header] = "Out of bounds!";
 
 		// Shop. The item dialog's button texts are upper case, like its "SAVE IN PHOTOS".
 		t[StringID.shop_buy] = "BUY";
