@@ -106,7 +106,7 @@ public class GameSceneController : MonoBehaviour
 		pauseMenu.init();
 		trophyPopup.init();
 		statsBox.init(StatsBox2DView.Stars, false);
-		// Only the first level's scene holds the tutorial; it takes no touches until shown.
+		// A level scene may hold no tutorial; one that does takes no touches until it is shown.
 		if (tutorial != null) {
 			tutorial.init();
 			tutorial.enabled = false;

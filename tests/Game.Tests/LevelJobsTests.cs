@@ -74,23 +74,24 @@ public class LevelJobsTests : TestWorld
 		Assert.True(s.frisbee.isFlying());
 		Assert.True(s.frisbee.transform.position.x > 50);
 		Assert.True(Mathf.Abs(s.frisbee.transform.position.z) < 1);
+		Assert.DoesNotContain(s.tutorial.screens, page => page.active);
 		NoExceptions();
 	}
 
-	[Fact]
-	public void Job22_TappingTheLeftSideOrTiltingTurnsTheFrisbee()
+	// The left side of the screen held and the device tilted right: the control scheme decides.
+	[Theory]
+	[InlineData(ControlScheme.Tap, -1)]
+	[InlineData(ControlScheme.Tilt, 1)]
+	public void Job22_TapOrTiltTurnsTheFrisbeeAsTheControlSchemeSays(ControlScheme scheme, int side)
 	{
+		PlayerPrefs.SetInt("option.controlscheme", (int)scheme);
 		LevelScene s = Started();
 		s.Flick();
+		Engine.SetAcceleration(new Vector3(0, -0.4f, 0));
 		for (int i = 0; i < 30; i++)
 			LevelScene.Touch(new Vector2(40, 160), TouchPhase.Stationary);
-		Assert.True(s.frisbee.rigidbody.velocity.x < -10);
-
-		s.game.toggleControlScheme();
-		Engine.SetAcceleration(new Vector3(0, -0.4f, 0));
-		Engine.Run(2f);
-		Assert.Equal(1, PlayerPrefs.GetInt("option.controlscheme"));
-		Assert.True(s.frisbee.rigidbody.velocity.x > 10);
+		Assert.True(s.frisbee.rigidbody.velocity.x * side > 10);
+		Assert.True(s.frisbee.transform.position.x * side > 1);
 		NoExceptions();
 	}
 
