@@ -151,9 +151,10 @@ public class GameSceneController : MonoBehaviour
 		if (paused)
 			return;
 		playTime += Time.deltaTime;
-		float totalPlayTime = gameCont.addToTotalPlayTime(Time.deltaTime);
+		// The saved total is kept in milliseconds.
+		float totalPlayTime = gameCont.addToTotalPlayTime(Time.deltaTime * 1000f);
 		foreach (TrophyReferenceId refId in trophyData.getPlayTimeTrophyRefIds())
-			if (totalPlayTime >= trophyData.getPlayTimeInSecondsForTrophy(refId))
+			if (totalPlayTime >= trophyData.getPlayTimeInSecondsForTrophy(refId) * 1000f)
 				awardTrophy(refId, true);
 	}
 
