@@ -260,7 +260,8 @@ public class MenuCameraBehaviour : MonoBehaviour
                 // Escape acts like a tap on the first enabled back-like button, in the priority
                 // order of getEnabledBackButton.
                 touchBeginGenericButton = getEnabledBackButton();
-                currentTouchIsConsumed = currentMenu.onGenericButtonTapped(touchBeginGenericButton);
+                if (touchBeginGenericButton != GenericMenuButton.None)
+                    currentTouchIsConsumed = currentMenu.onGenericButtonTapped(touchBeginGenericButton);
             }
 
             // Process touch

@@ -129,6 +129,13 @@ public class MenuTests : TestWorld
 		MenuScene.Key(KeyCode.Escape);
 		Engine.Run(0.5f);
 		AtMenu(main);
+
+		// With no back-like button shown, Escape follows no link.
+		credits.menuLinks = new[] { MenuScene.Link(main, creditsSign) };
+		scene.cam.moveToMenu(credits, 0f);
+		MenuScene.Key(KeyCode.Escape);
+		Engine.Run(0.5f);
+		AtMenu(credits);
 		NoException();
 	}
 
