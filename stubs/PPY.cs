@@ -1,11 +1,13 @@
 // Stand-in for the Papaya social SDK (`PPY`): its social UI, achievements, news feed and payment
 // screens are on the device and are not here. Each call is logged with Debug.Log as one line,
 // "PPY.Member(arg, arg, ...)" (arguments in order, ", " between them), and nothing is shown.
-// A payment answers unpaid: ShowPayment sends methodName at once to the GameObject named
-// gameObjectName with the result message in the documented format
+// A payment answers unpaid: ShowPayment sends methodName to the GameObject named gameObjectName
+// on the next frame (as the device's answer arrives after the call has returned) with the result
+// message in the documented format
 //   0;receipt;{"product_id":"<payload>","transaction_id":"1000000000000.000000","order_id":"order:0"}
 // Only a test's own call to SucceedNextPayment() makes the next payment answer "1" (paid); it holds
 // for one payment, and Engine.Reset() clears it.
+using System.Collections;
 using UnityEngine;
 
 public static class PPY
@@ -55,6 +57,12 @@ public static class PPY
 		if (target == null)
 			Debug.LogWarning("PPY.ShowPayment: no GameObject " + gameObjectName);
 		else
-			target.SendMessage(methodName, message);
+			(target.GetComponent(typeof(MonoBehaviour)) as MonoBehaviour).StartCoroutine(Answer(target, methodName, message));
+	}
+
+	static IEnumerator Answer(GameObject target, string methodName, string message)
+	{
+		yield return null;
+		target.SendMessage(methodName, message);
 	}
 }
