@@ -24,8 +24,8 @@ namespace Boo.Lang.Runtime
 		}
 
 		// Boo's ==: the same object or both null; a null side asks the other side's Equals(null)
-		// (so an engine object that counts as null compares equal to null); numbers by value
-		// across numeric types (1 == 1.0f, 2L == 2); arrays element by element; else Equals.
+		// (so an engine object that counts as null compares equal to null); else Equals. The game
+		// compares only with null.
 		public static bool EqualityOperator(object lhs, object rhs)
 		{
 			if (lhs == rhs)
@@ -34,66 +34,7 @@ namespace Boo.Lang.Runtime
 				return rhs.Equals(null);
 			if (rhs == null)
 				return lhs.Equals(null);
-
-			TypeCode lhsCode = Type.GetTypeCode(lhs.GetType());
-			TypeCode rhsCode = Type.GetTypeCode(rhs.GetType());
-			if (IsNumeric(lhsCode) && IsNumeric(rhsCode))
-				return NumbersEqual(lhs, lhsCode, rhs, rhsCode);
-
-			Array lhsArray = lhs as Array;
-			Array rhsArray = rhs as Array;
-			if (lhsArray != null && rhsArray != null)
-				return ArraysEqual(lhsArray, rhsArray);
-
-			return lhs.Equals(rhs) || rhs.Equals(lhs);
-		}
-
-		private static bool IsNumeric(TypeCode code)
-		{
-			switch (code)
-			{
-				case TypeCode.SByte:
-				case TypeCode.Byte:
-				case TypeCode.Int16:
-				case TypeCode.UInt16:
-				case TypeCode.Int32:
-				case TypeCode.UInt32:
-				case TypeCode.Int64:
-				case TypeCode.UInt64:
-				case TypeCode.Single:
-				case TypeCode.Double:
-				case TypeCode.Decimal:
-					return true;
-			}
-			return false;
-		}
-
-		private static bool IsFloating(TypeCode code)
-		{
-			return code == TypeCode.Single || code == TypeCode.Double;
-		}
-
-		private static bool NumbersEqual(object lhs, TypeCode lhsCode, object rhs, TypeCode rhsCode)
-		{
-			// A float or double on either side: compare as double (a float widens exactly).
-			if (IsFloating(lhsCode) || IsFloating(rhsCode))
-				return Convert.ToDouble(lhs) == Convert.ToDouble(rhs);
-			// Integers and decimals all fit a decimal exactly.
-			return Convert.ToDecimal(lhs) == Convert.ToDecimal(rhs);
-		}
-
-		private static bool ArraysEqual(Array lhs, Array rhs)
-		{
-			if (lhs.Rank != 1 || rhs.Rank != 1)
-				return lhs.Equals(rhs);
-			if (lhs.Length != rhs.Length)
-				return false;
-			for (int i = 0; i < lhs.Length; i++)
-			{
-				if (!EqualityOperator(lhs.GetValue(i), rhs.GetValue(i)))
-					return false;
-			}
-			return true;
+			return lhs.Equals(rhs);
 		}
 	}
 }

@@ -1,18 +1,12 @@
 // Stand-in for the UnityScript.Lang runtime assembly that Unity 3 ships for scripts converted
-// from UnityScript: its Array, a growable list of objects. Only the members the game calls,
-// plus enumeration (whose enumerator UnityRuntimeServices.Update can write back through).
-using System;
+// from UnityScript: its Array, a growable list of objects. Only the members the game calls.
 using System.Collections;
 
 namespace UnityScript.Lang
 {
-	public class Array : IEnumerable
+	public class Array
 	{
 		private ArrayList items = new ArrayList();
-
-		public Array()
-		{
-		}
 
 		// The number of elements.
 		public int length
@@ -48,50 +42,5 @@ namespace UnityScript.Lang
 		{
 			items.Clear();
 		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return new Enumerator(items);
-		}
-
-		// Walks the elements; Update replaces the current one (UnityScript's write-back of a
-		// changed loop value).
-		private class Enumerator : IEnumerator, IUpdateableEnumerator
-		{
-			private ArrayList list;
-			private int index = -1;
-
-			public Enumerator(ArrayList list)
-			{
-				this.list = list;
-			}
-
-			public object Current
-			{
-				get { return list[index]; }
-			}
-
-			public bool MoveNext()
-			{
-				index++;
-				return index < list.Count;
-			}
-
-			public void Reset()
-			{
-				index = -1;
-			}
-
-			public void Update(object newValue)
-			{
-				list[index] = newValue;
-			}
-		}
-	}
-
-	// An enumerator whose current element can be replaced.
-	internal interface IUpdateableEnumerator
-	{
-		void Update(object newValue);
 	}
 }

@@ -1,9 +1,8 @@
 // Stand-in for the UnityScript.Lang runtime assembly that Unity 3 ships for scripts converted
 // from UnityScript: UnityRuntimeServices.Update, what `for (x in list) { x.field = v; }` compiles
-// to after the loop value is changed. It writes the value back into the slot the enumerator is
-// on, which matters only when the element is a struct held by value in a list that can be
-// written (a UnityScript Array). For any other enumerator, such as a Transform's children
-// (reference types, already changed in place), it does nothing.
+// to after the loop value is changed. It writes a changed value type back into the enumerated
+// list; the game's one call walks a Transform's children, which are objects already changed in
+// place, so there is nothing to write back.
 using System.Collections;
 
 namespace UnityScript.Lang
@@ -12,9 +11,6 @@ namespace UnityScript.Lang
 	{
 		public static void Update(IEnumerator e, object newValue)
 		{
-			IUpdateableEnumerator updateable = e as IUpdateableEnumerator;
-			if (updateable != null)
-				updateable.Update(newValue);
 		}
 	}
 }
