@@ -120,7 +120,7 @@ public class LevelJobsTests : TestWorld
 	}
 
 	[Fact]
-	public void Job24_ARingASpeedZoneAndATunnelPushTheFrisbeeAndAreCounted()
+	public void Job24_RingsBoostersFansSpeedZonesAndTunnelsPushTheFrisbeeRingsAndTunnelsAreCounted()
 	{
 		GameObject walls = null;
 		FrisbeeBehaviour f = null;
@@ -140,6 +140,10 @@ public class LevelJobsTests : TestWorld
 			tunnel.targetAnimation.clip = new AnimationClip { length = 0.5f };
 			tunnel.tunnelColliderObject = walls = LevelScene.Obj("TunnelWalls", sc.root.transform, new Vector3(0, 20, 320));
 			tunnel.exitBoostMultiplier = 1;
+			booster boost = LevelScene.Add<booster>(sc.Box("Booster", new Vector3(0, 5, 140), new Vector3(60, 40, 2), 0, true));
+			boost.forceTime = 0.1f;
+			boost.forcePerSecond = 20000;
+			LevelScene.Add<FanBehaviour>(sc.Box("Fan", new Vector3(0, 8, 165), new Vector3(60, 40, 20), 0, true)).force = 200;
 		});
 		f = s.frisbee;
 		s.Flick();
@@ -149,6 +153,12 @@ public class LevelJobsTests : TestWorld
 		LevelScene.RunUntil(() => f.transform.position.z > 120, 3);
 		Assert.True(f.rigidbody.velocity.magnitude > atRing + 20);
 		Assert.Equal(1, PlayerPrefs.GetInt("trophy.LeisureRings1.progress"));
+		float beforeBooster = f.rigidbody.velocity.magnitude;
+		LevelScene.RunUntil(() => f.transform.position.z > 150, 3);
+		float afterBooster = f.rigidbody.velocity.magnitude;
+		Assert.True(afterBooster > beforeBooster + 20);
+		LevelScene.RunUntil(() => f.transform.position.z > 176, 3);
+		Assert.True(f.rigidbody.velocity.magnitude > afterBooster + 10);
 
 		LevelScene.RunUntil(() => f.transform.position.z > 182, 3);
 		float atZone = f.rigidbody.velocity.magnitude;
