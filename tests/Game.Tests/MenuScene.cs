@@ -40,14 +40,7 @@ public class MenuScene
 		arrowRight = Tex(gui, "ArrowRight", 0.95f, 0.5f);
 		pageDots = new GameObject("PageDots").AddComponent<PageDots>();
 
-		popupPrefab = Engine.CreatePrefab("Popup");
-		GameObject[] bg = { Child(popupPrefab, "Bg"), Child(popupPrefab, "BgLeft"), Child(popupPrefab, "BgRight"), Child(popupPrefab, "Overlay") };
-		GUIText header = Text(popupPrefab, "Header", 0.5f, 0.8f), text = Text(popupPrefab, "Text", 0.5f, 0.6f), okText = Text(popupPrefab, "OkText", 0.5f, 0.25f);
-		GUITexture ok = Tex(popupPrefab, "Ok", 0.5f, 0.25f), okLarge = Tex(popupPrefab, "OkLarge", 0.5f, 0.25f, 120), cancel = Tex(popupPrefab, "Cancel", 0.8f, 0.8f);
-		PopupBehaviour p = popupPrefab.AddComponent<PopupBehaviour>();
-		p.background = bg[0]; p.backgroundLeft = bg[1]; p.backgroundRight = bg[2]; p.backgroundOverlay = bg[3];
-		p.headerText = header; p.mainText = text; p.okButton = ok; p.okLargeButton = okLarge; p.okLargeButtonText = okText;
-		p.cancelButton = cancel; p.mainTextWrapWidth = 300; p.okLargeButtonWidth = 120;
+		popupPrefab = PopupPrefab();
 
 		statsBoxPrefab = Engine.CreatePrefab("StatsBox");
 		GUITexture box = Tex(statsBoxPrefab, "Background", 0.85f, 0.92f, 120, 40);
@@ -58,6 +51,20 @@ public class MenuScene
 		s.background = box; s.backgroundBoxWidth = 120; s.starsView = stars; s.starCount = starCount; s.starIcon = starIcon;
 		s.coinsAndLevelbarView = coins; s.coinCount = coinCount; s.coinIcon = coinIcon; s.levelBarFill = fill; s.levelBarText = barText;
 		s.levelBarFillBorderWidth = 2;
+	}
+
+	// The popup prefab (OK, large OK and cancel buttons), as the menu camera and the end screen hold it.
+	public static GameObject PopupPrefab()
+	{
+		GameObject popupPrefab = Engine.CreatePrefab("Popup");
+		GameObject[] bg = { Child(popupPrefab, "Bg"), Child(popupPrefab, "BgLeft"), Child(popupPrefab, "BgRight"), Child(popupPrefab, "Overlay") };
+		GUIText header = Text(popupPrefab, "Header", 0.5f, 0.8f), text = Text(popupPrefab, "Text", 0.5f, 0.6f), okText = Text(popupPrefab, "OkText", 0.5f, 0.25f);
+		GUITexture ok = Tex(popupPrefab, "Ok", 0.5f, 0.25f), okLarge = Tex(popupPrefab, "OkLarge", 0.5f, 0.25f, 120), cancel = Tex(popupPrefab, "Cancel", 0.8f, 0.8f);
+		PopupBehaviour p = popupPrefab.AddComponent<PopupBehaviour>();
+		p.background = bg[0]; p.backgroundLeft = bg[1]; p.backgroundRight = bg[2]; p.backgroundOverlay = bg[3];
+		p.headerText = header; p.mainText = text; p.okButton = ok; p.okLargeButton = okLarge; p.okLargeButtonText = okText;
+		p.cancelButton = cancel; p.mainTextWrapWidth = 300; p.okLargeButtonWidth = 120;
+		return popupPrefab;
 	}
 
 	// A menu whose camera position is camPos (looking along +z); set fills its fields before Awake.
