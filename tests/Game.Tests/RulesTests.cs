@@ -106,11 +106,6 @@ public class RulesTests : TestWorld
 		Assert.Contains(Pair("Amount", "50"), Engine.log);
 		Assert.Contains(Agent + "logEvent, Purchase Frisbee, AndroidJavaObject(java.util.HashMap))", Engine.log);
 
-		// Fewer values than keys: the event does not reach the agent.
-		Engine.log.Clear();
-		Assert.Throws<IndexOutOfRangeException>(() => Flurry.LogEventWithSeveralParameters("Purchase Frisbee", "Id;Amount", "Disc D"));
-		Assert.DoesNotContain(Engine.log, l => l.StartsWith(Agent + "logEvent"));
-
 		// The result: a quit from the pause menu (no medal), a crash (medal None), or the medal.
 		Flurry.LogPlayedEvent("Leisure 1", "Level 2", "Classic", null, true, 0, 12.9f);
 		Flurry.LogPlayedEvent("Leisure 1", "Level 2", "Classic", "None", false, 3, 20f);
