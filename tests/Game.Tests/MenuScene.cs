@@ -183,6 +183,19 @@ public class MenuScene
 		return t;
 	}
 
+	// The loading scene's screen, as that scene holds it (woken once its fields are set).
+	public static LoadScreenBehaviour LoadScreen(float tipTextWrapWidth)
+	{
+		GameObject go = new GameObject("LoadScreen");
+		go.active = false;
+		LoadScreenBehaviour screen = go.AddComponent<LoadScreenBehaviour>();
+		screen.loadScreenPrefab = Engine.CreatePrefab("Loading art");
+		screen.tipText = Text(go, "Tip", 0.5f, 0.2f);
+		screen.tipTextWrapWidth = tipTextWrapWidth;
+		go.active = true;
+		return screen;
+	}
+
 	public static GUIText Text(GameObject parent, string name, float x, float y)
 	{
 		GameObject go = Child(parent, name);

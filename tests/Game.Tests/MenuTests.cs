@@ -315,13 +315,7 @@ public class MenuTests : TestWorld
 		Assert.Null(GameObject.Find("Main"));
 
 		// The loading scene.
-		GameObject go = new GameObject("LoadScreen");
-		go.active = false;
-		LoadScreenBehaviour load = go.AddComponent<LoadScreenBehaviour>();
-		load.loadScreenPrefab = Engine.CreatePrefab("Loading art");
-		load.tipText = MenuScene.Text(go, "Tip", 0.5f, 0.2f);
-		load.tipTextWrapWidth = 400;
-		go.active = true;
+		LoadScreenBehaviour load = MenuScene.LoadScreen(400);
 		Engine.Run(0.1f);
 		Assert.Equal("leisure00", Application.loadedLevelName);
 		string[] tips = new string[7];

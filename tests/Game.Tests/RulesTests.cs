@@ -396,13 +396,7 @@ public class RulesTests : TestWorld
 		{
 			GameController.getInstance().loadMainMenu();
 			Engine.Frame();
-			GameObject go = new GameObject("LoadScreen");
-			go.active = false;
-			LoadScreenBehaviour screen = go.AddComponent<LoadScreenBehaviour>();
-			screen.loadScreenPrefab = Engine.CreatePrefab("Loading art");
-			screen.tipText = MenuScene.Text(go, "Tip", 0.5f, 0.2f);
-			screen.tipTextWrapWidth = 10000;
-			go.active = true;
+			LoadScreenBehaviour screen = MenuScene.LoadScreen(10000);
 			Engine.Frame();
 			int tip = Array.IndexOf(tips, screen.tipText.text);
 			if (load == 0)
