@@ -397,7 +397,13 @@ public class GameSceneController : MonoBehaviour
 
 	public virtual void nextLevelButtonTapped() {
 		Time.timeScale = 1;
+		bool toNextWorld = gameCont.isCurrentLevelLastInWorld();
 		gameCont.loadNextLevel();
+		int world = gameCont.getCurrentWorld();
+		// A world that is not bought, or a bonus level the player's level has not unlocked, is
+		// offered at its sign in the main menu instead of being played.
+		if (toNextWorld && (!gameCont.isWorldUnlocked(world) || !gameCont.isLevelUnlocked(world, 0)))
+			gameCont.loadMainMenuAndGoToWorld(world);
 	}
 
 	private IEnumerator fadeOut() {

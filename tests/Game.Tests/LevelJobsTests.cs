@@ -319,6 +319,8 @@ public class LevelJobsTests : TestWorld
 
 	[Theory]
 	[InlineData("next", 0, "leisure00", "Level 3")]
+	[InlineData("next to a world not bought", 0, "mainmenu", "Level 1")]
+	[InlineData("next to a world bought", 0, "leisure02", "Level 1")]
 	[InlineData("retry", 0, "leisure00", "Level 2")]
 	[InlineData("menu", 0, "mainmenu", "Level 2")]
 	[InlineData("shop", 0, "mainmenu", "Level 2")]
@@ -326,7 +328,12 @@ public class LevelJobsTests : TestWorld
 	[InlineData("pause retry", 0, "leisure00", "Level 2")]
 	public void Job30_LeavingALevelAsksForTheRightSceneWithTimeRunning(string button, int world, string scene, string level)
 	{
-		LevelScene s = Started(sc => sc.Goal(60), world, world == 0 ? 1 : 0);
+		LevelScene s = Started(sc => sc.Goal(60), world, button.StartsWith("next to") ? 9 : world == 0 ? 1 : 0);
+		if (button == "next to a world bought")
+		{
+			s.game.addToPlayerAccountBalance(30);
+			s.game.buyWorld(1);
+		}
 		s.Flick();
 		if (button == "pause retry")
 		{
@@ -338,7 +345,7 @@ public class LevelJobsTests : TestWorld
 		{
 			RunToButtons(s);
 			LevelCompleteBehaviour end = s.levelComplete;
-			Component target = button == "next" ? end.nextLevelButton : button == "retry" ? end.retryButton : button == "menu" ? end.mainMenuButton : end.shopButton.transform;
+			Component target = button.StartsWith("next") ? end.nextLevelButton : button == "retry" ? end.retryButton : button == "menu" ? end.mainMenuButton : end.shopButton.transform;
 			LevelScene.Tap(LevelScene.At(target));
 		}
 
@@ -346,7 +353,7 @@ public class LevelJobsTests : TestWorld
 		Assert.Equal(scene, GameController.getSceneToLoad());
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(button == "shop", s.game.shouldMainMenuGoToShop());
-		Assert.Equal(world == 13 ? 0 : -1, s.game.getMainMenuWorldMenu());
+		Assert.Equal(world == 13 ? 0 : button.EndsWith("not bought") ? 1 : -1, s.game.getMainMenuWorldMenu());
 		Assert.Equal(level, s.game.getCurrentLevelName());
 		NoExceptions();
 	}
