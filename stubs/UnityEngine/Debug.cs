@@ -1,14 +1,14 @@
 // Stand-in for Unity's Debug: Log, LogWarning and LogError write to the console and append to
 // Engine.log ("Warning: " / "Error: " in front of the last two; a caught exception is logged as
-// "Exception: ..."), and go to the handler given to Application.RegisterLogCallback. This is not a
-// debug build.
+// "Exception: ..."), and go to the handler given to Application.RegisterLogCallback. isDebugBuild
+// answers Engine.debugBuild (off: a release build).
 using System;
 
 namespace UnityEngine
 {
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return false; } }
+		public static bool isDebugBuild { get { return Engine.debugBuild; } }
 
 		static void Write(string line, string message, LogType type)
 		{

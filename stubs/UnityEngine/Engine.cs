@@ -13,6 +13,7 @@ namespace UnityEngine
 		public static string playerPrefsPath = Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.txt");
 		public static List<string> log = new List<string>();
 		public static bool quitRequested;
+		public static bool debugBuild;
 
 		// A fresh world: every object gone without messages, clocks, screen, input, application
 		// state, log and random back to their start, PlayerPrefs emptied and its file deleted, and no
@@ -31,6 +32,7 @@ namespace UnityEngine
 			AudioListener.volume = 1f;
 			log.Clear();
 			quitRequested = false;
+			debugBuild = false;
 			Random.Reseed();
 			PlayerPrefs.Reset();
 			global::PPY.succeedNextPayment = false;

@@ -16,9 +16,12 @@ public class BootTests : TestWorld
 
 	static void NoException() { Assert.DoesNotContain(Engine.log, l => l.StartsWith("Exception:")); }
 
-	[Fact]
-	public void BootStartsTheServicesOnceAndRestoresTheLastFrisbee()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void BootStartsTheServicesOnceAndRestoresTheLastFrisbee(bool debugBuild)
 	{
+		Engine.debugBuild = debugBuild;
 		PlayerPrefs.SetInt("lastusedfrisbee", (int)FrisbeeReferenceId.Frisbee003);
 		MenuScene scene = new MenuScene();
 		Strings.Language = null;
@@ -46,6 +49,15 @@ public class BootTests : TestWorld
 		Assert.Equal(1, Count("RRInappBillingPluginKit.InitInAppBillingSupport()"));
 		Assert.Equal(1, Count("PPY.Init()"));
 		Assert.DoesNotContain(Engine.log, l => l.StartsWith("Error: Duplicate"));
+		// A debug build shows the last log lines at the top of the screen, across the level load.
+		GameObject debugger = GameObject.Find("Debugger");
+		Assert.Equal(debugBuild, debugger != null);
+		if (debugBuild)
+		{
+			string[] lines = ((GUIText)debugger.GetComponent(typeof(GUIText))).text.Split('\n');
+			Assert.Equal(8, lines.Length);
+			Assert.EndsWith(lines[7], Engine.log[Engine.log.Count - 1]);
+		}
 		NoException();
 	}
 
