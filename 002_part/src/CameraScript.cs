@@ -65,6 +65,7 @@ public class CameraScript : MonoBehaviour {
 				goalReachedTargets = goalReachedTargetsObj.GetComponent(typeof(GoalReachedTargets)) as GoalReachedTargets;
 		}
 		goalReachedSpeedFactor = 0;
+		goalReachedFlyToTarget = null;
 		
 		moveToSpawnpoint();
 		if(snowParticles!=null && snowParticles.gameObject.active)
@@ -117,8 +118,7 @@ public class CameraScript : MonoBehaviour {
         //We've reached the goal zone, so lets fly on to a place to place look at
         else if (frisbeeScript.isGoalReached()) {
 			
-			// The goal-reached target is never cleared in init, so a later goal continues from the
-			// last target.
+			// init clears the target, so each goal starts at the target nearest the camera.
 			if(this.goalReachedFlyToTarget == null)
 				goalReachedFlyToTarget = goalReachedTargets.getNearestTarget(this.transform.position);
 			Vector3 dirToTarget = goalReachedFlyToTarget.position - this.transform.position;

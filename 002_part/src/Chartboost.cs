@@ -10,8 +10,8 @@ public class Chartboost : MonoBehaviour {
 			allow=false;
 		// The thread is attached before the Java call so that JNI calls from this thread can work.
 		AndroidJNI.AttachCurrentThread();
-		AndroidJavaClass ajc = new AndroidJavaClass("com.seltalio.androidstorekit.PapayaLoaderActivity");
-		ajc.CallStatic("setAllowChartboost", allow);
+		using(AndroidJavaClass ajc = new AndroidJavaClass("com.seltalio.androidstorekit.PapayaLoaderActivity"))
+			ajc.CallStatic("setAllowChartboost", allow);
 	}
 	#endregion
 }

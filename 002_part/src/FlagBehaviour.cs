@@ -8,7 +8,7 @@ public class FlagBehaviour : MonoBehaviour {
 	private const float windStrength = 100f;
 	public virtual void Start () {
 		targetRotVel = Random.Range(0f, windStrength);
-		startAngle = this.transform.localEulerAngles.y;		
+		startAngle = this.transform.localEulerAngles.z;		
 	}
 	
 	// Update is called once per frame
@@ -16,9 +16,8 @@ public class FlagBehaviour : MonoBehaviour {
 		// About one frame in five picks a new random target, so the flutter rate depends on frame
 		// rate.
 		if(Random.value < 0.2f) {
-			// The new push always points away from the start angle, and with equal chance a random
-			// swing can come back.
-			if(Mathf.DeltaAngle(this.transform.localEulerAngles.y, startAngle) < 0) {
+			// The new push always points back towards the start angle, so the flag swings about it.
+			if(Mathf.DeltaAngle(this.transform.localEulerAngles.z, startAngle) < 0) {
 				targetRotVel = Random.Range(-windStrength, 0f);
 			} else {
 				targetRotVel = Random.Range(0f, windStrength);

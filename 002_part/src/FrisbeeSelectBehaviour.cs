@@ -471,9 +471,9 @@ public class FrisbeeSelectBehaviour : MonoBehaviour
 		localPosition6.x = unlockedIndex * FRISBEE_SPACING_X;
 		gameObject.transform.localPosition = localPosition6;
 		shadowObject.renderer.material.renderQueue = 4110;
-		// Adds the slot x to the shadow's current x, so the shadow keeps its cast-direction offset
-		// from the frisbee.
-		float shadowX = shadowObject.transform.localPosition.x + unlockedIndex * FRISBEE_SPACING_X;
+		// Adds the slot x to the cast-direction offset, so the shadow keeps that offset from the
+		// frisbee, also when a buffer slot is reused.
+		float shadowX = FRISBEE_SHADOW_CAST_DIRECTION.x * -FRISBEE_OFFSET_Z + unlockedIndex * FRISBEE_SPACING_X;
 		Vector3 localPosition7 = shadowObject.transform.localPosition;
 		localPosition7.x = shadowX;
 		shadowObject.transform.localPosition = localPosition7;

@@ -107,10 +107,8 @@ public class GameSceneController : MonoBehaviour
 		trophyPopup.init();
 		statsBox.init(StatsBox2DView.Stars, false);
 		// A level scene may hold no tutorial; one that does takes no touches until it is shown.
-		if (tutorial != null) {
+		if (tutorial != null)
 			tutorial.init();
-			tutorial.enabled = false;
-		}
 		StartCoroutine(beginLevel());
 	}
 
@@ -122,7 +120,6 @@ public class GameSceneController : MonoBehaviour
 		if (gameCont.shouldShowTutorial() && tutorial != null) {
 			state = LevelState.ShowingTutorial;
 			frisbee.enterIdleState();
-			tutorial.enabled = true;
 			tutorial.show(gameObject);
 		}
 		else

@@ -69,7 +69,7 @@ public class MusicController : MonoBehaviour {
 		float volume = audioSource.volume;
 
 		if(nextClip != null) {
-			if(volume > 0.0f) {
+			if(volume >= 0.0f) {
 				volume = Mathf.Clamp01(volume - (VOLUME_FADE_SPEED * Time.deltaTime));
 				//Change clip when volume reaches 0
 				if(volume == 0.0f) {

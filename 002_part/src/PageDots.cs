@@ -99,9 +99,10 @@ public class PageDots : MonoBehaviour {
         if(page >= 0 && page < pageCount) {
             if(page != currentPage) {
                 Vector2[] uvs = mesh.uv;
-                // When currentPage is still -1 here, this writes below index 0 of the UV array, so
-                // a valid page must be highlighted by init() first.
-                setUVs(currentPage, uvs, false); // unset old
+                // init() may have left no page highlighted (-1 or out of range): nothing to unset.
+                if(currentPage >= 0 && currentPage < pageCount) {
+                    setUVs(currentPage, uvs, false); // unset old
+                } // end if
                 currentPage = page;
                 setUVs(currentPage, uvs, true); // set new
                 mesh.uv = uvs;

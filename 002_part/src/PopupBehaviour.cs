@@ -57,9 +57,9 @@ public class PopupBehaviour : MonoBehaviour {
             if(Input.GetKeyDown(KeyCode.Escape) && listenForBackButtonEvents) {
                 // Special requirement: when no okbutton is displayed (i.e. it's not clear how to get out of the popup),
                 // the caller is notified that the popup should be killed (cancelCallback called), instead of just hiding it.
-                if(cancelButton.gameObject.active) {
-                    // Cancel takes priority; with no cancel button, back acts as OK; with neither,
-                    // back leaves the popup open.
+                if(cancelButton.gameObject.active || !(okButton.gameObject.active || okLargeButton.gameObject.active)) {
+                    // Cancel takes priority, and with neither button back acts as cancel; with no
+                    // cancel button but an OK button, back acts as OK.
                     hide();
                     if(listener != null && cancelCallbackName != null && cancelCallbackName.Length > 0) {
                         listener.SendMessage(cancelCallbackName);

@@ -236,9 +236,10 @@ public class ShopItem : MonoBehaviour
 	public virtual bool hitTest( Vector2 pos )
 	{
 		Rect rect = picture.GetScreenRect();
-		// Stretches the hit area down to the lower of the picture and the coin icon, so a tap on
-		// the price also counts.
-		rect.yMin = Mathf.Min(rect.yMin, costIcon.GetScreenRect().yMin);
+		// Stretches the hit area down to the lower of the picture and a shown coin icon, so a tap
+		// on the price also counts.
+		if (costIcon.gameObject.active)
+			rect.yMin = Mathf.Min(rect.yMin, costIcon.GetScreenRect().yMin);
 		return rect.Contains(pos);
 	}
 	

@@ -220,6 +220,9 @@ public class TrophyRoomMenuBehaviour : MenuBehaviour {
 		}
 		else if (state == TrophyRoomState.ItemDialog) {
 			
+			// A popup shown by onPapayaCallback takes the taps and Back until it closes.
+			if (isShowingPopup) return;
+			
 			touch = Globals.getFirstTouch();
 			
 			if (touch != null) {

@@ -58,9 +58,9 @@ public class TutorialBehaviour : MonoBehaviour {
 
 	public virtual void Update() {
 		// Once a page is showing, a tap anywhere other than the back button advances, since the
-		// next branch makes no hit test on the next button.
+		// next branch makes no hit test on the next button. Before show, touches are ignored.
 		CustomTouch circumpsectTouch = Globals.getFirstTouch();
-		if(circumpsectTouch != null) {
+		if(circumpsectTouch != null && currentScreen >= 0) {
 			if(circumpsectTouch.phase == TouchPhase.Began) {
 				touchStartPos = circumpsectTouch.position;
 			}
@@ -172,6 +172,8 @@ public class TutorialBehaviour : MonoBehaviour {
 
 	public virtual void show(GameObject listener) {
 		this.listener = listener;
+		// exit disabled this component, so a second show turns Update back on.
+		enabled = true;
 
 		background.gameObject.active = true;
 

@@ -55,6 +55,16 @@ public class LevelJobsTests : TestWorld
 		Assert.False(s.frisbee.isFlying());
 		Assert.Equal("0", s.statsBox.starCount.text);
 		Assert.False(s.tutorial.screens[0].active);
+
+		// A flag in the wind swings about its start angle and does not spin round.
+		FlagBehaviour flag = new GameObject("Flag").AddComponent<FlagBehaviour>();
+		float widest = 0;
+		for (int i = 0; i < 600; i++)
+		{
+			Engine.Frame();
+			widest = Mathf.Max(widest, Mathf.Abs(Mathf.DeltaAngle(flag.transform.localEulerAngles.z, 0)));
+		}
+		Assert.True(widest < 90);
 		NoExceptions();
 	}
 
@@ -314,6 +324,11 @@ public class LevelJobsTests : TestWorld
 		Assert.False(s.levelStart.worldName.gameObject.active);
 		s.Flick();
 		Assert.True(s.frisbee.isFlying());
+
+		// Shown again, it takes taps again.
+		t.show(s.controller.gameObject);
+		LevelScene.Tap(middle);
+		Assert.True(t.screens[1].active);
 		NoExceptions();
 	}
 

@@ -228,6 +228,11 @@ public class MenuTests : TestWorld
 		MenuScene.Tap(scene.home);
 		Engine.Run(0.5f);
 		AtMenu(main);
+
+		// Dots set up with no page highlighted take a page.
+		scene.pageDots.init(3, -1);
+		scene.pageDots.setPage(1);
+		Assert.Equal(new Vector2(0.5f, 0), (scene.pageDots.GetComponentInChildren(typeof(MeshFilter)) as MeshFilter).mesh.uv[4]);
 		NoException();
 	}
 

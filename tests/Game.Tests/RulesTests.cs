@@ -185,7 +185,7 @@ public class RulesTests : TestWorld
 		Assert.False(popup.headerText.gameObject.active || popup.cancelButton.gameObject.active);
 		Assert.Equal("cancel ", listener.calls);
 
-		// No cancel button: back closes by OK. No button at all: back leaves it open.
+		// No cancel button: back closes by OK. No button at all: back closes by cancel.
 		show(true, "", false);
 		Assert.True(popup.okButton.gameObject.active && !popup.okLargeButton.gameObject.active);
 		Engine.Frame();
@@ -194,7 +194,8 @@ public class RulesTests : TestWorld
 		show(false, null, false);
 		Engine.Frame();
 		MenuScene.Key(KeyCode.Escape);
-		Assert.True(popup.headerText.gameObject.active);
+		Assert.False(popup.headerText.gameObject.active);
+		Assert.Equal("cancel ok cancel ", listener.calls);
 
 		// A slide from one button onto the other fires neither; a tap on OK fires OK.
 		show(true, null, true);
@@ -205,7 +206,7 @@ public class RulesTests : TestWorld
 		MenuScene.Touch(ok, ok - cancel, TouchPhase.Ended);
 		Assert.True(popup.headerText.gameObject.active);
 		MenuScene.Tap(ok);
-		Assert.Equal("cancel ok ok ", listener.calls);
+		Assert.Equal("cancel ok cancel ok ", listener.calls);
 		Assert.False(popup.headerText.gameObject.active);
 		NoException();
 	}

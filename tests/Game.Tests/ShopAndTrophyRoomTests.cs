@@ -233,6 +233,15 @@ public class ShopAndTrophyRoomTests : TestWorld
 		MenuScene.Tap(new Vector2(10, 10));
 		Assert.False(dialog.gameObject.active);
 
+		// A Papaya message popup holds the items back until its OK closes it.
+		room.StartCoroutine(room.onPapayaCallback("Header", "Text"));
+		Engine.Frame();
+		MenuScene.Tap(new Vector2(10, 10));
+		Assert.Equal("", RoomTitles());
+		MenuScene.Tap(scene.popup.okLargeButton);
+		Engine.Frame();
+		Assert.Equal("Disc A, Disc B, Disc C", RoomTitles());
+
 		MenuScene.Tap(room.trophiesTabBackground);
 		Assert.Equal("Fast, Faster, Crashes", RoomTitles());
 		Assert.False(room.trophiesTabBadge.gameObject.active);
