@@ -8,7 +8,7 @@ public static class AndroidUtility {
 		// The Java helper's getVersion takes the current activity, so both the plugin object and
 		// the activity are needed before the call.
 		using(AndroidJavaObject pluginClass = new AndroidJavaObject("com.seltalio.frisbee.UnityUtility")){
-			var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+			using (var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 			using (AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity")) {
 				version =  pluginClass.Call<string>("getVersion", activity);
 			}
